@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Chase camera: trails the target by distance, damping yaw and height independently, then adds
+/// shift.
+/// </summary>
+public class SmoothFollow : MonoBehaviour {
+	public Transform target;
+
+	public float distance = 10.0f;
+	public float height = 5.0f;
+	public float heightDamping = 2.0f;
+	public float rotationDamping = 3.0f;
+
+	public Vector3 shift = Vector3.zero;
+
+	void LateUpdate() {
+		if (target == null) {
+			return;
+		}
+
+		float wantedRotationAngle = target.eulerAngles.y;
+		float wantedHeight = target.position.y + height;
+		
+		float currentRotationAngle = transform.eulerAngles.y;
+		float currentHeight = transform.position.y;
+		
+		currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
+		currentHeight = Mathf.Lerp(currentHeight, wantedHeight, heightDamping * Time.deltaTime);
+		
+		Quaternion currentRotation = Quaternion.Euler(0f, currentRotationAngle, 0f);
+		// Horizontal position follows the target without damping. Only yaw and height are
+		// smoothed.
+		transform.position = target.position;
+		transform.position -= currentRotation * Vector3.forward * distance;
+		transform.position = new Vector3(transform.position.x, currentHeight, transform.position.z) + shift;
+	}
+}
