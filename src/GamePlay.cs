@@ -307,8 +307,7 @@ public class GamePlay : MonoBehaviour {
 		scoreResult.text = "Killed: " + score.ToString();
 
 		float time = Time.time - startTime;
-		// Seconds are not zero-padded, so 65 s shows as 1:5.
-		timeResult.text = "Time: " + Mathf.FloorToInt(time / 60) + ":" + Mathf.FloorToInt(time % 60);
+		timeResult.text = "Time: " + Mathf.FloorToInt(time / 60) + ":" + Mathf.FloorToInt(time % 60).ToString("00");
 
 		// Stores best kill count and best run length in whole seconds.
 		if (PlayerPrefs.GetInt("kills", 0) < score) {

@@ -70,7 +70,7 @@ public class PlayerController : BaseController {
 			if (touch.phase == TouchPhase.Began) {
 				// Touches that land on UI buttons are not used for aiming.
 				if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId)) {
-					Vector3 direction = getCannonDirection(Input.mousePosition);
+					Vector3 direction = getCannonDirection(touch.position);
 					
 					// Aim is only accepted within 60 degrees of the vehicle's forward direction,
 					// so the cannon cannot point backwards.

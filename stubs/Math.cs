@@ -21,6 +21,8 @@ namespace UnityEngine {
 
 		internal NVector3 N => new NVector3(x, y, z);
 
+		public override string ToString() => "(" + x + ", " + y + ", " + z + ")";
+
 		internal static Vector3 U(NVector3 v) {
 			return new Vector3(v.X, v.Y, v.Z);
 		}

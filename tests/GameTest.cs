@@ -16,6 +16,7 @@ public abstract class GameTest {
 	protected void Open(int level, params (string key, int value)[] prefs) {
 		Console.SetOut(output);
 		Engine.Reset();
+		UnityEngine.Random.InitState(1);
 		foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
 		Program.Load(level);
 	}
