@@ -157,6 +157,8 @@ public class Menu : MonoBehaviour {
 	}
 
 	public void RecordsButtonEvent() {
+		FindObjectOfType<GPSScript>().CallLeaderboard();
+		PlaySound(clickSound);
 	}
 
 	public void ExitButtonEvent() {
