@@ -170,9 +170,7 @@ public class AndroidNotificationBuilder {
 
 public class LocalNotificationTemplate {
 	public int id;
-	public string title;
 	public string message;
-	public DateTime fireDate;
 }
 
 public class AndroidNotificationManager {
@@ -185,7 +183,7 @@ public class AndroidNotificationManager {
 	}
 
 	public List<LocalNotificationTemplate> LoadPendingNotifications(bool includeAll) {
-		return pending.Select(b => new LocalNotificationTemplate { id = b.id, title = b.title, message = b.message, fireDate = DateTime.Now.AddSeconds(b.time) }).ToList();
+		return pending.Select(b => new LocalNotificationTemplate { id = b.id, message = b.message }).ToList();
 	}
 
 	public void CancelLocalNotification(int id, bool clearFromPrefs) {

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity;
-		public float mass = 1;
 
 		public Vector3 position {
 			get { return transform.position; }
@@ -18,9 +17,9 @@ namespace UnityEngine {
 			transform.position = position;
 		}
 
-		// A force over one fixed step.
+		// A force over one fixed step, on a mass of 1.
 		public void AddForce(Vector3 force) {
-			velocity += force / mass * Engine.frameTime;
+			velocity += force * Engine.frameTime;
 		}
 	}
 
@@ -88,10 +87,8 @@ namespace UnityEngine {
 
 	public enum TouchPhase {
 		Began,
-		Moved,
 		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch {
