@@ -272,7 +272,7 @@ public class GamePlay : MonoBehaviour {
 			Vector3 shift = new Vector3(Random.Range(-0.5f, 0.5f), 0, Random.Range(1f, 10f) * i);
 			
 			GameObject zombie = Instantiate(zombiePrefabs[Random.Range(0, zombiePrefabs.Length)],
-				position + shift * i, Quaternion.Euler(0, 0, 0)) as GameObject;
+				position + shift, Quaternion.Euler(0, 0, 0)) as GameObject;
 		}
 	}
 
@@ -290,6 +290,11 @@ public class GamePlay : MonoBehaviour {
 	}
 
 	public void RestartGame() {
+		// A restart from the pause menu resumes first, so time and the kept music run again.
+		if (gameState == GameState.Paused) {
+			SetPaused(false);
+		}
+
 		Application.LoadLevel(Application.loadedLevel);
 
 		// Count levels

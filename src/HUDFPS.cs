@@ -31,9 +31,14 @@ public class HUDFPS : MonoBehaviour
 
 	void Update()
 	{
+		// A paused time scale of zero gives a zero delta time, so paused frames are not counted.
+		if (Time.timeScale == 0)
+		{
+			return;
+		}
+
 		timeleft -= Time.deltaTime;
-		// Adds each frame's instantaneous FPS, corrected by the time scale. A paused time scale of
-		// zero adds nothing.
+		// Adds each frame's instantaneous FPS, corrected by the time scale.
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;
 			

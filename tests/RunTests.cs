@@ -210,6 +210,11 @@ public class RunTests : GameTest {
 		Assert.Single(Object.FindObjectsOfType<MusicManager>());
 		Assert.Equal(1, PlayerPrefs.GetInt("LevelNumber"));
 		Click("SetPaused", "true");
+		Click("RestartGame");
+		Frames(1);
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Find<MusicManager>().GetComponent<AudioSource>().isPlaying);
+		Click("SetPaused", "true");
 		Click("ExitGame");
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal(1, Time.timeScale);
