@@ -27,7 +27,7 @@ public class ExplosiveObstacle : MonoBehaviour {
 			GetComponent<AudioSource>().Play();
 		}
 
-		GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 		Destroy(explosion, 3);
 		Destroy(gameObject, 5);
 	}

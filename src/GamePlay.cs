@@ -73,7 +73,7 @@ public class GamePlay : MonoBehaviour {
 
 		halfGroundSize = groundBlockObject.GetComponent<GroundBlock>().halfLength;
 		groundBlockObjectCopy = Instantiate(groundBlockObject, groundBlockObject.transform.position, 
-			groundBlockObject.transform.rotation) as GameObject;
+			groundBlockObject.transform.rotation);
 		// The copy sits one full block length ahead. Each block keeps a reference to the other so
 		// the two can leapfrog.
 		groundBlockObjectCopy.transform.position = groundBlockObject.transform.position + new Vector3(0, 0,
@@ -230,7 +230,7 @@ public class GamePlay : MonoBehaviour {
 	}
 
 	void AddObstacle(Vector3 position, int type) {
-		GameObject obstacle = Instantiate(obstaclePrefabs[type], position, Quaternion.identity) as GameObject;
+		GameObject obstacle = Instantiate(obstaclePrefabs[type], position, Quaternion.identity);
 
 		bool choose = Random.Range(0, 2) == 1;
 
@@ -271,8 +271,8 @@ public class GamePlay : MonoBehaviour {
 		for (int i = 0; i < zombieAmount; i++) {
 			Vector3 shift = new Vector3(Random.Range(-0.5f, 0.5f), 0, Random.Range(1f, 10f) * i);
 			
-			GameObject zombie = Instantiate(zombiePrefabs[Random.Range(0, zombiePrefabs.Length)],
-				position + shift, Quaternion.Euler(0, 0, 0)) as GameObject;
+			Instantiate(zombiePrefabs[Random.Range(0, zombiePrefabs.Length)],
+				position + shift, Quaternion.Euler(0, 0, 0));
 		}
 	}
 

@@ -53,11 +53,10 @@ public class GroundBlock : MonoBehaviour {
 		float fullLength = 2.0f * halfLength / 10.0f;
 		float modelLength = 20.0f * asphaltModel.localScale.y;
 		int repeatCount = (int)( fullLength / modelLength );
-		float tmp = asphaltModel.localPosition.y;
 		for (int i = 1; i <= repeatCount; i++) {
-			GameObject copy = (GameObject)Instantiate(asphaltModel.gameObject);
+			GameObject copy = Instantiate(asphaltModel.gameObject);
 			copy.transform.parent = transform;
-			copy.transform.localPosition = new Vector3(asphaltModel.localPosition.x, tmp - modelLength / 2 * i, asphaltModel.localPosition.z);
+			copy.transform.localPosition = new Vector3(asphaltModel.localPosition.x, asphaltModel.localPosition.y - modelLength / 2 * i, asphaltModel.localPosition.z);
 			copy.transform.localRotation = asphaltModel.localRotation;
 			copy.transform.localScale = asphaltModel.localScale;
 		}

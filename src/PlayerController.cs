@@ -96,7 +96,7 @@ public class PlayerController : BaseController {
 		shootFX.Play();
 		soundManager.PlaySound(soundManager.shootSound);
 
-		GameObject bullet = Instantiate(bulletPrefab, bulletStartPoint.position, bulletStartPoint.rotation) as GameObject;
+		GameObject bullet = Instantiate(bulletPrefab, bulletStartPoint.position, bulletStartPoint.rotation);
 		bullet.GetComponent<Bullet>().Move(2000);
 
 		StartCoroutine(Reload());
@@ -183,7 +183,7 @@ public class PlayerController : BaseController {
 			// A heart restores a fifth of max health, capped at max.
 			health += (int)(maxHealth / 5);
 
-			if (health >= (int)maxHealth) {
+			if (health >= maxHealth) {
 				health = (int)maxHealth;
 			}
 
@@ -222,7 +222,7 @@ public class PlayerController : BaseController {
 				GetComponent<AudioSource>().Play();
 			}
 
-			GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity) as GameObject;
+			Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 
 			// Forces the bar to its empty position, because the formula is skipped on death.
 			gameplay.lifeBar.offsetMax = new Vector2(-240, gameplay.lifeBar.offsetMax.y);

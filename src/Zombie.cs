@@ -17,7 +17,7 @@ public class Zombie : MonoBehaviour {
 	/// destroyed here.
 	/// </summary>
 	public void Die() {
-		GameObject blood = Instantiate(bloodFXPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject blood = Instantiate(bloodFXPrefab, transform.position, Quaternion.identity);
 		Destroy(blood, 3);
 		GetComponent<Rigidbody>().velocity = Vector3.zero;
 		GetComponent<Collider>().enabled = false;
