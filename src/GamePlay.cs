@@ -61,7 +61,7 @@ public class GamePlay : MonoBehaviour {
 	private float animTime = -1;
 
 	void Awake() {
-		// 1. Playerspawn
+		// Player spawn
 		GameObject playerObject = Instantiate(playerPrefabs[PlayerPrefs.GetInt("tank", 0)]);
 		playerObject.transform.position = new Vector3(0, playerY, 0);
 		player = playerObject.transform;
